@@ -1,0 +1,11 @@
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>
+    /// Типы значений переменных реле.
+    /// </summary>
+    public enum VariableType {
+        BOOL,
+        INT,
+        FLOAT
+    }
+}
