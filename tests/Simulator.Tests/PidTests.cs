@@ -25,8 +25,8 @@ namespace Simulator.Tests
         /// Выполняет один прогон PID_EX и возвращает его выход.
         /// </summary>
         private static float Scan (ProgramCode program, int pid, bool forward, byte[] data, float pv, float sp, uint time) {
-            return BitConverter.ToSingle(BitConverter.GetBytes(
-                Relay.Step(program, FB.PID_EX, new object[] { 1u, pv, sp }, pid, forward, data, time)), 0);
+            return BitConverter.UInt32BitsToSingle(
+                Relay.Step(program, FB.PID_EX, new object[] { 1u, pv, sp }, pid, forward, data, time));
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace Simulator.Tests
         /// <param name="inputs">Входы в порядке загрузки.</param>
         /// <returns></returns>
         public static float CalcFloat (FB block, params object[] inputs) {
-            return BitConverter.ToSingle(BitConverter.GetBytes(Calc(block, inputs)), 0);
+            return BitConverter.UInt32BitsToSingle(Calc(block, inputs));
         }
         /// <summary>
         /// Создает переменную заданного типа и значения.
