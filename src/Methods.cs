@@ -888,7 +888,7 @@ namespace Simulator
                         pv2.Argument = x2 - _pt1;
                         Action<uint> callback2 = args[4] as Action<uint>;
                         if (callback2 != null)
-                            callback2(_pt1 - pv2.Argument);
+                            callback2(_pt2 - pv2.Argument);
                     }
                     pv1.Argument = Math.Min(x2, _pt1);
                 } else {
@@ -901,7 +901,7 @@ namespace Simulator
                         pv1.Argument = x2 - _pt2;
                         Action<uint> callback1 = args[4] as Action<uint>;
                         if (callback1 != null)
-                            callback1(_pt2 - pv1.Argument);
+                            callback1(_pt1 - pv1.Argument);
                     }
                     pv2.Argument = Math.Min(x2, _pt2);
                 }

@@ -33,9 +33,12 @@ namespace Simulator.Tests
             Assert.Equal(new uint[] { 100, 100, 100 }, started);
             CallbackValue<uint> second = new CallbackValue<uint>();
             int blink = Relay.AddInstance(program, 10u, 20u, 0u, 0);
-            Assert.Equal(0u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 0u, elapsed, second, null));
-            Assert.Equal(1u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 10u, elapsed, second, null));
-            Assert.Equal(0u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 30u, elapsed, second, null));
+            started.Clear();
+            Assert.Equal(0u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 0u, elapsed, second, callback));
+            Assert.Equal(1u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 12u, elapsed, second, callback));
+            Assert.Equal(0u, Relay.Step(program, FB.BLINK, new object[] { 1u }, blink, 33u, elapsed, second, callback));
+            // Each switch reports the time left in the phase it starts.
+            Assert.Equal(new uint[] { 10, 18, 7 }, started);
             Assert.Equal(1u, Relay.Step(program, FB.PERIODSK32, new object[] { 20u, 10u, 15u }));
             Assert.Equal(0u, Relay.Step(program, FB.PERIODSK32, new object[] { 20u, 10u, 25u }));
         }
