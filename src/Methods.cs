@@ -598,7 +598,7 @@ namespace Simulator
             float x2 = BitConverter.ToSingle((byte[])second, 0);
             // The negated comparison makes any NaN operand give 0.
             byte[] result = !(x2 > x1) ? new byte[4] : new byte[] { 1, 0, 0, 0 };
-            program.Stack.PushValue(result, FB.GT.ToString());
+            program.Stack.PushValue(result, FB.GT_FLOAT.ToString());
         }
         /// <summary>
         /// Выполняет операцию SEL.
@@ -792,7 +792,7 @@ namespace Simulator
             variables[0].ValueSimulator = _increment;
             variables[1].ValueSimulator = _inic;
             variables[2].ValueSimulator = count;
-            program.Stack.PushValue(BitConverter.GetBytes(Convert.ToInt32(count)), FB.CTU.ToString());
+            program.Stack.PushValue(BitConverter.GetBytes(Convert.ToInt32(count)), FB.CTUD.ToString());
         }
         /// <summary>
         /// Выполняет операцию TP.
@@ -952,7 +952,7 @@ namespace Simulator
                 pv.Argument = output == 1 ? interval : _pt;
             }
             variables[1].ValueSimulator = x1;
-            program.Stack.PushValue(BitConverter.GetBytes(output), FB.TP.ToString());
+            program.Stack.PushValue(BitConverter.GetBytes(output), FB.TOF.ToString());
         }
         /// <summary>
         /// Выполняет операцию TON.
@@ -988,7 +988,7 @@ namespace Simulator
                 pv.Argument = output == 0 ? interval : _pt;
             }
             variables[1].ValueSimulator = x1;
-            program.Stack.PushValue(BitConverter.GetBytes(output), FB.TP.ToString());
+            program.Stack.PushValue(BitConverter.GetBytes(output), FB.TON.ToString());
         }
         /// <summary>
         /// Выполняет операцию WFB.
