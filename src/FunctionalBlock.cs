@@ -1,6 +1,5 @@
 using Owen.ProgrammableRelay;
 using System.Runtime.InteropServices;
-using SRC = System.Runtime.CompilerServices;
 
 namespace Simulator
 {
