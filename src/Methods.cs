@@ -1059,9 +1059,9 @@ namespace Simulator
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         unsafe private static void Pid (ProgramCode program, object[] args) {
             StackBuild stack = program.Stack;
-            object objLs = stack.PopValue();
-            object objLd = stack.PopValue();
-            object objKpStep = stack.PopValue();
+            object objSp = stack.PopValue();
+            object objPv = stack.PopValue();
+            object objEnablePid = stack.PopValue();
             bool forward = (bool)args[1];
             float result = 0.0f;
             // When the flag is false no state is read or changed and the block pushes 0.0.
@@ -1104,9 +1104,9 @@ namespace Simulator
                 // The block's data is copied into stack memory for the native call and copied back
                 // afterwards, so changes made by the routine stay in the caller's array.
                 System.Runtime.InteropServices.Marshal.Copy(fbData, 0, (IntPtr)FBPtr, FBSize);
-                result = Native.SimulatePid(FBPtr, ptrs, BitConverter.ToSingle((byte[])objLd, 0),
-                                                         BitConverter.ToSingle((byte[])objLs, 0),
-                                                         ((byte[])objKpStep)[0],
+                result = Native.SimulatePid(FBPtr, ptrs, BitConverter.ToSingle((byte[])objPv, 0),
+                                                         BitConverter.ToSingle((byte[])objSp, 0),
+                                                         ((byte[])objEnablePid)[0],
                                                          Convert.ToByte(!first_run),
                                                          (uint)args[3]);
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)FBPtr, fbData, 0, FBSize);
