@@ -640,15 +640,15 @@ namespace Simulator
         /// <param name="program">Объект, в котором хранится генератор.</param>
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         public static void RS (ProgramCode program, object[] args) {
-            object last = program.Stack.PopValue();
-            object request = program.Stack.PopValue();
+            object set = program.Stack.PopValue();
+            object reset = program.Stack.PopValue();
             // The first argument is the index of the block instance whose variables hold the state
             // between scan cycles.
             FunctionalBlockInstance current = program.Generator.Instances[(int)args[0]];
             ReadOnlyCollection<Variable> variables = current.GetVariables();
-            int x1 = BitConverter.ToInt32((byte[])request, 0) & 1;
+            int x1 = BitConverter.ToInt32((byte[])reset, 0) & 1;
             int _state = Convert.ToInt32(variables[1].ValueSimulator);
-            int x2 = BitConverter.ToInt32((byte[])last, 0) & 1;
+            int x2 = BitConverter.ToInt32((byte[])set, 0) & 1;
             // Reset has priority: when the reset input is set the output is 0 whatever the set
             // input or the stored state.
             _state = (x1 ^ 1) & (x2 | _state);
@@ -661,13 +661,13 @@ namespace Simulator
         /// <param name="program">Объект, в котором хранится генератор.</param>
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         public static void SR (ProgramCode program, object[] args) {
-            object last = program.Stack.PopValue();
-            object request = program.Stack.PopValue();
+            object reset = program.Stack.PopValue();
+            object set = program.Stack.PopValue();
             FunctionalBlockInstance current = program.Generator.Instances[(int)args[0]];
             ReadOnlyCollection<Variable> variables = current.GetVariables();
-            int x1 = BitConverter.ToInt32((byte[])request, 0) & 1;
+            int x1 = BitConverter.ToInt32((byte[])set, 0) & 1;
             int _state = Convert.ToInt32(variables[1].ValueSimulator);
-            int x2 = BitConverter.ToInt32((byte[])last, 0) & 1;
+            int x2 = BitConverter.ToInt32((byte[])reset, 0) & 1;
             // Set has priority: when the set input is set the output is 1 even if reset is also
             // set.
             _state = x1 | ((x2 ^ 1) & _state);
