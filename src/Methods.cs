@@ -767,15 +767,15 @@ namespace Simulator
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         public static void Ctud (ProgramCode program, object[] args) {
             object ldn = program.Stack.PopValue();
-            object inic = program.Stack.PopValue();
+            object decrement = program.Stack.PopValue();
             object increment = program.Stack.PopValue();
             FunctionalBlockInstance current = program.Generator.Instances[(int)args[0]];
             ReadOnlyCollection<Variable> variables = current.GetVariables();
             int _ldn = BitConverter.ToInt32((byte[])ldn, 0) & 1;
-            int _inic = BitConverter.ToInt32((byte[])inic, 0) & 1;
+            int _decrement = BitConverter.ToInt32((byte[])decrement, 0) & 1;
             int _increment = BitConverter.ToInt32((byte[])increment, 0) & 1;
             byte lastIncr = Convert.ToByte(variables[0].ValueSimulator);
-            byte lastInic = Convert.ToByte(variables[1].ValueSimulator);
+            byte lastDecr = Convert.ToByte(variables[1].ValueSimulator);
             ushort count = Convert.ToUInt16(variables[2].ValueSimulator);
             ushort limit = (ushort)Convert.ToUInt32(variables[3].ValueSimulator);
             // Loading has priority over counting, and the up edge has priority over the down edge
@@ -786,11 +786,11 @@ namespace Simulator
                 // The count is a 16-bit unsigned value, so it wraps: 0 minus 1 gives 65535 and
                 // 65535 plus 1 gives 0.
                 count++;
-            } else if (_inic != 0 && lastInic == 0) {
+            } else if (_decrement != 0 && lastDecr == 0) {
                 count--;
             }
             variables[0].ValueSimulator = _increment;
-            variables[1].ValueSimulator = _inic;
+            variables[1].ValueSimulator = _decrement;
             variables[2].ValueSimulator = count;
             program.Stack.PushValue(BitConverter.GetBytes(Convert.ToInt32(count)), FB.CTUD.ToString());
         }
