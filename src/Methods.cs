@@ -621,9 +621,9 @@ namespace Simulator
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         public static void SelI (ProgramCode program, object[] args) {
             object inputs = program.Stack.PopValue();
-            object fin = program.Stack.PopValue();
+            object index = program.Stack.PopValue();
             int x1 = BitConverter.ToInt32((byte[])inputs, 0);
-            int x2 = BitConverter.ToInt32((byte[])fin, 0);
+            int x2 = BitConverter.ToInt32((byte[])index, 0);
             // The index must be below the number of inputs; negative indexes are not rejected here
             // and fail on the list lookup.
             if (x2 >= x1)
