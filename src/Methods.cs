@@ -179,7 +179,7 @@ namespace Simulator
             program.Stack.PushValue(args[0], "C[" + args[0] + "]");
         }
         /// <summary>
-        /// Выполняет операию AND2.
+        /// Выполняет операцию AND2.
         /// </summary>
         /// <param name="program">Объект, в котором хранится генератор.</param>
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
