@@ -681,24 +681,24 @@ namespace Simulator
         /// <param name="args">Значения, необходимые для выполнения данного блока.</param>
         public static void Dtrig (ProgramCode program, object[] args) {
             object reset = program.Stack.PopValue();
-            object mp = program.Stack.PopValue();
+            object clock = program.Stack.PopValue();
             object enable = program.Stack.PopValue();
             object read = program.Stack.PopValue();
             FunctionalBlockInstance current = program.Generator.Instances[(int)args[0]];
             ReadOnlyCollection<Variable> variables = current.GetVariables();
             int _reset = BitConverter.ToInt32((byte[])reset, 0) & 1;
-            int _mp = BitConverter.ToInt32((byte[])mp, 0) & 1;
+            int _clock = BitConverter.ToInt32((byte[])clock, 0) & 1;
             int _enable = BitConverter.ToInt32((byte[])enable, 0) & 1;
             int _read = BitConverter.ToInt32((byte[])read, 0) & 1;
-            int lastMP = Convert.ToInt32(variables[0].ValueSimulator);
+            int lastClock = Convert.ToInt32(variables[0].ValueSimulator);
             // Reset and read override the clock: reset clears the output, read alone sets it to 1,
             // and neither waits for an edge.
             if (_reset != 0 || _read != 0)
                 variables[1].ValueSimulator = _reset != 0 ? 0 : 1;
-            else if (_mp != 0 && lastMP == 0)
+            else if (_clock != 0 && lastClock == 0)
                 variables[1].ValueSimulator = _enable;
             // The clock input is stored for edge detection on the next cycle, in every branch.
-            variables[0].ValueSimulator = _mp;
+            variables[0].ValueSimulator = _clock;
             program.Stack.PushValue(BitConverter.GetBytes((int)variables[1].ValueSimulator), FB.DTRIG.ToString());
         }
         /// <summary>
